@@ -1,0 +1,10 @@
+using SlimDX;
+
+namespace ChaosEngine.EngineCore.Graph
+{
+    public enum TransformSpace
+    {
+        World,
+        Local
+    }
+}

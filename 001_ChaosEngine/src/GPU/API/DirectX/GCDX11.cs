@@ -1,0 +1,245 @@
+using System;
+using ChaosEngine.GPU.Core;
+using ChaosEngine.EngineCore;
+using SlimDX;
+using System.Windows.Forms;
+using SlimDX.Windows;
+using SlimDX.DXGI;
+using SlimDX.Direct3D11;
+using Window = System.Windows.Forms.Form;
+using Device = SlimDX.Direct3D11.Device;
+using Factory = SlimDX.DXGI.Factory;
+using Resource = SlimDX.Direct3D11.Resource;
+namespace ChaosEngine.GPU.API.DirectX
+{
+    /// <summary>
+    /// Direct3D 11 backend through SlimDX, drawing either to its own RenderForm or into an existing
+    /// control.
+    /// </summary>
+    public class GCDX11 : vGPUCore
+    {
+        #region Vars
+        internal RenderForm Form;
+        internal SwapChain Chain;
+        internal Device Dev;
+        internal Factory XFactory;
+        internal Texture2D BufBack;
+        internal RenderTargetView RTView;
+        
+        #endregion
+        public GCDX11() : base("Sam Rivers", "Pre-Alpha","DX11")
+        {
+            
+        }
+
+
+        #region InitGpu
+        public override bool InitGpu()
+        {
+            return true;
+        }
+        #endregion
+
+        #region SpawnInstance
+        public override vGPUCore SpawnInstance()
+        {
+            return new GCDX11();
+        }
+        #endregion
+
+        #region EmbedCore
+        /// <summary>
+        /// Builds device, swap chain and back buffer view sized to the control's client area at
+        /// call time; a later resize is not followed.
+        /// </summary>
+        public override bool EmbedCore(Control surface, string app)
+        {
+            Control srf = surface;
+            var d = new SwapChainDescription()
+            {
+                BufferCount = 1,
+                ModeDescription = new ModeDescription(srf.ClientSize.Width, srf.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
+                IsWindowed = true,
+                OutputHandle = surface.Handle,
+                SampleDescription = new SampleDescription(1, 0),
+                SwapEffect = SwapEffect.Discard,
+                Usage = Usage.RenderTargetOutput
+            };
+            //create device and swapchain
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
+            // The factory is taken from the chain so the window association targets the same DXGI
+            // factory that made it.
+            XFactory = Chain.GetParent<Factory>();
+            // IgnoreAll stops DXGI from handling Alt+Enter and other window keys for this control.
+            XFactory.SetWindowAssociation(srf.Handle, WindowAssociationFlags.IgnoreAll);
+            BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
+            RTView = new RenderTargetView(Dev, BufBack);
+            Dev.ImmediateContext.OutputMerger.SetTargets(RTView);
+            // Viewport matches the client size, with depth range 0 to 1.
+            Dev.ImmediateContext.Rasterizer.SetViewports(new Viewport(0, 0, srf.ClientSize.Width, srf.ClientSize.Height, 0.0f, 1.0f));
+            return true;
+        }
+        #endregion
+
+        #region CreateForm
+        /// <summary>
+        /// x, y and w are not used; the form's default client size decides the back buffer size.
+        /// </summary>
+        public override bool CreateForm(int x, int y, int w, int h, bool full, string app)
+        {
+            Form = new RenderForm(app + " - Made with Vivid3D(OSCE) - ALPHA SOFTWARE -");
+            var d = new SwapChainDescription()
+            {
+                BufferCount = 1,
+                ModeDescription = new ModeDescription(Form.ClientSize.Width, Form.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
+                IsWindowed = full ? false : true,
+                OutputHandle = Form.Handle,
+                SampleDescription = new SampleDescription(1, 0),
+                SwapEffect = SwapEffect.Discard,
+                Usage = Usage.RenderTargetOutput
+            };
+            //create device and swapchain
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
+            XFactory = Chain.GetParent<Factory>();
+            XFactory.SetWindowAssociation(Form.Handle, WindowAssociationFlags.IgnoreAll);
+            BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
+            RTView = new RenderTargetView(Dev, BufBack);
+            Dev.ImmediateContext.OutputMerger.SetTargets(RTView);
+            Dev.ImmediateContext.Rasterizer.SetViewports(new Viewport(0, 0, Form.ClientSize.Width, Form.ClientSize.Height, 0.0f, 1.0f));
+            return true;
+        }
+        #endregion
+
+        #region EmbedBeginDraw
+        public override void EmbedBeginDraw()
+        {
+            Dev.ImmediateContext.ClearRenderTargetView(RTView, new Color4(ClearColor));
+        }
+
+
+        #endregion
+
+        #region EmbedEndDraw
+        public override void EmbedEndDraw()
+        {
+            Chain.Present(0, PresentFlags.None);
+        }
+        #endregion
+
+        /// <summary>
+        /// Requires CreateForm first, since the loop runs on Form. Each frame runs UpdateCycles
+        /// updates, then one clear, draw and present.
+        /// </summary>
+        public override int RunCore(VividApp app)
+        {
+            
+            app.InitApp();
+            MessagePump.Run(Form, () =>
+            {
+                // With UpdateCycles at zero or below, frames are drawn without any update.
+                for (int i = 0; i < UpdateCycles; i++)
+                {
+                    app.UpdateApp();
+                }
+                Dev.ImmediateContext.ClearRenderTargetView(RTView, new Color4(ClearColor));
+                app.DrawApp();
+                // Sync interval 0 presents at once without waiting for vertical blank.
+                Chain.Present(0, PresentFlags.None);
+            });
+
+            // Reached only after the message pump ends when the form closes.
+            return 1;
+        }
+
+        /// <summary>
+        /// Interleaves per vertex slot: one pos, one uv, three normals. pos and uv share index i,
+        /// so uv must be at least as long as pos; norm needs three floats per pos entry.
+        /// </summary>
+        public override vDataBuffer CreateVertexBuffer(float[] pos, float[] uv, float[] norm)
+        {
+            vDX11DataBuffer o = new vDX11DataBuffer();
+            int m = 0;
+            // Floats are 4 bytes; for 3 pos, 3 uv and 9 norm the stream is 60 bytes.
+            o.Stream = new DataStream(pos.Length * 4 + uv.Length * 4 + norm.Length * 4, true, true);
+
+            // pos length should be a multiple of 3, else pos[i + 2] runs past the end.
+            for (int i = 0; i < pos.Length; i += 3)
+            {
+
+                o.Stream.Write(pos[i + 0]);
+                o.Stream.Write(uv[i + 0]);
+                o.Stream.Write(norm[ m + 0]);
+                o.Stream.Write(norm[ m + 1]);
+                o.Stream.Write(norm[ m + 2]);
+                o.Stream.Write(pos[i + 1]);
+                o.Stream.Write(uv[i + 1]);
+                o.Stream.Write(norm[ m + 3]);
+                o.Stream.Write(norm[ m + 4]);
+                o.Stream.Write(norm[ m + 5]);
+                o.Stream.Write(pos[i + 2]);
+                o.Stream.Write(uv[i + 2]);
+                o.Stream.Write(norm[ m + 6]);
+                o.Stream.Write(norm[ m + 7]);
+                o.Stream.Write(norm[ m + 8]);
+                // Nine normals are read per three pos entries.
+                m += 9;
+            }
+            // Rewind so the Buffer constructor reads from the start of the data.
+            o.Stream.Position = 0;
+            var buffer = new SlimDX.Direct3D11.Buffer(Dev, o.Stream, new BufferDescription()
+            {
+                BindFlags = BindFlags.VertexBuffer,
+                CpuAccessFlags = CpuAccessFlags.None,
+                OptionFlags = ResourceOptionFlags.None,
+                SizeInBytes = (int)o.Stream.Length,
+                Usage = ResourceUsage.Default
+            });
+            // The GPU buffer keeps its own copy, so the staging stream is dropped.
+            o.Stream.Dispose();
+            o.Stream = null;
+            o.Data = buffer;
+            return o;
+        }
+        /// <summary>
+        /// Writes 32-bit ints, so the buffer must be bound with a 32-bit index format.
+        /// </summary>
+        public override vDataBuffer CreateIndexBuffer(int[] indices)
+        {
+            vDX11DataBuffer o = new vDX11DataBuffer();
+            o.Stream = new SlimDX.DataStream(indices.Length * 4, true, true);
+            o.Stream.WriteRange(indices);
+            o.Stream.Position = 0;
+            var buffer = new SlimDX.Direct3D11.Buffer(Dev, o.Stream, new BufferDescription()
+            {
+                BindFlags = BindFlags.IndexBuffer,
+                CpuAccessFlags = CpuAccessFlags.None,
+                OptionFlags = ResourceOptionFlags.None,
+                SizeInBytes = (int)o.Stream.Length,
+                Usage = ResourceUsage.Default
+            });
+            o.Stream.Dispose();
+            o.Stream = null;
+            o.Data = buffer;
+            return o;
+        }
+
+        #region vEffect Sets
+        public override void EffectSetFloat(vEffect fx, string name, float v)
+        {
+        }
+        public override void EffectSetMatrix(vEffect fx, string name, Matrix v)
+        {
+        }
+        public override void EffectSetVector3(vEffect fx, string name, Vector3 v)
+        {
+        }
+        public override void EffectSetVector4(vEffect fx, string name, Vector4 v)
+        {
+        }
+        #endregion
+
+        public override void DrawGeo(vDataBuffer vertices, vDataBuffer indices, vEffect fx, int tech, int pass)
+        {
+        }
+    }
+}

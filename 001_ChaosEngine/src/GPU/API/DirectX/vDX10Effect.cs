@@ -1,0 +1,16 @@
+using System;
+using ChaosEngine.GPU.Core;
+using SlimDX.Direct3D10;
+using Buffer = SlimDX.Direct3D10.Buffer;
+using Device = SlimDX.Direct3D10.Device;
+
+namespace ChaosEngine.GPU.API.DirectX
+{
+    public class vDX10Effect : vEffect
+    {
+        /// <summary>
+        /// Set by GCDX10.EffectFromFile. DrawGeo casts to this type to reach it.
+        /// </summary>
+        internal Effect FX;
+    }
+}
