@@ -1,6 +1,5 @@
 using ChaosEngine.EngineCore.Graph;
 using ChaosEngine.EngineCore.Graph.Logics;
-using ChaosEngine.EngineCore.Graph.Logics.Containers;
 using ChaosEngine.GPU.Core;
 using SlimDX;
 

@@ -12,14 +12,9 @@ using ChaosEngine.GPU.Core;
 
 using ChaosEngine.EngineCore.Graph;
 using ChaosEngine.EngineCore.JS;
-using ChaosEngine.EngineCore.Layout;
-using ChaosEngine.EngineCore.Style;
 
-using ChaosEngine.UI.MyGUI;
-using ChaosEngine.EngineCore.World;
 using ChaosEngine.GPU.API.DirectX;
 using System.Windows.Forms;
-using ChaosEngine.EngineCore.IO;
 
 namespace ChaosEngine.EngineCore
 {
@@ -165,7 +160,7 @@ namespace ChaosEngine.EngineCore
             // Register In FrameWork
             Vivid.Class = VividSys;
             Factory.Node.FromLogic(
-                typeof(Factory.Node), "VividSystemLogic",
+                "VividSystemLogic",
                 World.Visual.Root as TransformNode,
                 VividSys);
 

@@ -45,9 +45,9 @@ namespace ChaosEngine.EngineCore
 
             // Set-up GPU.
             CreateGPUPrototypes();
-            // Throws KeyNotFoundException unless api names a registered core, and only "DX10" is
-            // registered. The registered core serves as a prototype, and the active core is an
-            // instance spawned from it.
+            // Throws KeyNotFoundException unless api names a registered core, "DX10" or "DX11".
+            // The registered core serves as a prototype, and the active core is an instance
+            // spawned from it.
             vApp.GPU.Core = GetGPUCore(api).SpawnInstance();
         }
         /// <summary>
@@ -59,6 +59,7 @@ namespace ChaosEngine.EngineCore
         {
             // API.
             RegisterGPUCore(new GCDX10(), "DX10");
+            RegisterGPUCore(new GCDX11(), "DX11");
             return true;
         }
         public virtual Int32 Run(Single desired_fps)

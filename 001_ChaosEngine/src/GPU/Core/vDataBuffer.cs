@@ -1,3 +1,5 @@
+using System;
+
 namespace ChaosEngine.GPU.Core
 {
     /// <summary>
@@ -8,5 +10,16 @@ namespace ChaosEngine.GPU.Core
         public abstract void CreateBuffer();
         public abstract void SetData(float[] data);
         public abstract void FreeData();
+
+        private Int32 count;
+        /// <summary>
+        /// Number of elements the buffer was built from. For index buffers it is the index count
+        /// that DrawGeo draws. For vertex buffers it is the pos float count, not the vertex count.
+        /// </summary>
+        public Int32 Count
+        {
+            get { return count; }
+            set { count = value; }
+        }
     }
 }

@@ -40,9 +40,9 @@ namespace ChaosEngine.GPU.Core
         public abstract bool CreateForm(Int32 x, Int32 y, Int32 w, Int32 h, bool full, String app);
 
         /// <summary>
-        /// Sends a VividApp into the GPU and begins graphical processing.
+        /// Sends a VividApp or a vApp into the GPU and begins graphical processing.
         /// </summary>
-        public abstract Int32 RunCore(VividApp app);
+        public abstract Int32 RunCore(dynamic app);
 
         /// <summary>
         /// Creates a vertex buffer.
@@ -131,32 +131,4 @@ namespace ChaosEngine.GPU.Core
 
         #endregion 
     }
-
-    #region Geometry
-
-    /// <summary>
-    /// Represents a backend buffer with geometry.
-    /// </summary>
-    public class vDataBuffer
-    {
-        private Int32 count;
-        /// <summary>
-        /// Number of elements the buffer was built from. For index buffers it is the index count
-        /// that DrawGeo draws. For vertex buffers it is the pos float count, not the vertex count.
-        /// </summary>
-        public Int32 Count
-        {
-            get { return count; }
-            set { count = value; }
-        }
-    }
-
-    /// <summary>
-    /// An effect supporting a set of shader programs.
-    /// </summary>
-    public class vEffect
-    {
-    }
-
-    #endregion
 }

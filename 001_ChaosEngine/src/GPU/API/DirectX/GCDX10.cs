@@ -10,6 +10,7 @@ using Device = SlimDX.Direct3D10.Device;
 using Texture2D = SlimDX.Direct3D10.Texture2D;
 using Buffer = SlimDX.Direct3D10.Buffer;
 using Resource = SlimDX.Direct3D10.Resource;
+using Factory = SlimDX.DXGI.Factory;
 
 namespace ChaosEngine.GPU.API.DirectX
 {
@@ -133,9 +134,9 @@ namespace ChaosEngine.GPU.API.DirectX
 
 
         /// <summary>
-        /// Sends a VividApp into the GPU and begins graphical processing.
+        /// Sends a VividApp or a vApp into the GPU and begins graphical processing.
         /// </summary>
-        public override Int32 RunCore(VividApp app)
+        public override Int32 RunCore(dynamic app)
         {
             // InitApp runs once before the loop. Each idle pass then runs UpdateCycles updates,
             // clears, draws and presents. MessagePump.Run returns only when the form closes, so 1

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SlimDX.Windows;
 using SlimDX.DXGI;
 using SlimDX.Direct3D11;
+using SlimDX.D3DCompiler;
 using Window = System.Windows.Forms.Form;
 using Device = SlimDX.Direct3D11.Device;
 using Factory = SlimDX.DXGI.Factory;
@@ -130,7 +131,7 @@ namespace ChaosEngine.GPU.API.DirectX
         /// Requires CreateForm first, since the loop runs on Form. Each frame runs UpdateCycles
         /// updates, then one clear, draw and present.
         /// </summary>
-        public override int RunCore(VividApp app)
+        public override int RunCore(dynamic app)
         {
             
             app.InitApp();
@@ -221,6 +222,16 @@ namespace ChaosEngine.GPU.API.DirectX
             o.Stream = null;
             o.Data = buffer;
             return o;
+        }
+
+        /// <summary>
+        /// Compiles the effect file at the address with the fx_5_0 profile.
+        /// </summary>
+        public override vEffect EffectFromFile(string addr)
+        {
+            vDX11Effect fx = new vDX11Effect();
+            fx.FX = new Effect(Dev, ShaderBytecode.CompileFromFile(FSHelper.AddrToPath(addr), "fx_5_0", ShaderFlags.OptimizationLevel3, EffectFlags.None));
+            return fx;
         }
 
         #region vEffect Sets

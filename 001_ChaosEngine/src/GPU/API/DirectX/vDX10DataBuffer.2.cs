@@ -5,11 +5,10 @@ using ChaosEngine.GPU.Core;
 
 namespace ChaosEngine.GPU.API.DirectX
 {
-    public class vDX10DataBuffer : vDataBuffer
+    public partial class vDX10DataBuffer : vDataBuffer
     {
         public DataStream Stream { get; set; }
         public SlimDX.Direct3D10.Buffer Data { get; set; }
-        public int Count { get; set; }
 
         /// <summary>
         /// Nulls each member after disposing it, so repeated calls, or a buffer never filled, do

@@ -6,12 +6,16 @@ using Device = SlimDX.Direct3D10.Device;
 
 namespace ChaosEngine.GPU.API.DirectX
 {
-    public class vDX10DataBuffer : vDataBuffer
+    /// <summary>
+    /// Data is the GPU buffer. Stream is used only during creation and is null afterwards.
+    /// </summary>
+    public partial class vDX10DataBuffer : vDataBuffer
     {
-        /// <summary>
-        /// Data is the GPU buffer. Stream is used only during creation and is null afterwards.
-        /// </summary>
-        internal Buffer Data;
-        internal SlimDX.DataStream Stream;
+        public override void CreateBuffer()
+        {
+        }
+        public override void SetData(float[] data)
+        {
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace ChaosEngine.GPU.API.DirectX
     /// <summary>
     /// Holds the SlimDX effect; null until FX is set.
     /// </summary>
-    public class vDX10Effect : vEffect
+    public partial class vDX10Effect : vEffect
     {
         private SlimDX.Direct3D10.Effect mFX;
 

@@ -6,11 +6,10 @@ using Device = SlimDX.Direct3D10.Device;
 
 namespace ChaosEngine.GPU.API.DirectX
 {
-    public class vDX10Effect : vEffect
+    /// <summary>
+    /// FX is set by GCDX10.EffectFromFile. DrawGeo casts to this type to reach it.
+    /// </summary>
+    public partial class vDX10Effect : vEffect
     {
-        /// <summary>
-        /// Set by GCDX10.EffectFromFile. DrawGeo casts to this type to reach it.
-        /// </summary>
-        internal Effect FX;
     }
 }
