@@ -237,18 +237,22 @@ namespace ChaosEngine.GPU.API.DirectX
 
         public override void EffectSetFloat(vEffect fx, string name, Single v)
         {
+            ((vDX10Effect)fx).FX.GetVariableByName(name).AsScalar().Set(v);
         }
 
         public override void EffectSetMatrix(vEffect fx, string name, Matrix v)
         {
+            ((vDX10Effect)fx).FX.GetVariableByName(name).AsMatrix().SetMatrix(v);
         }
 
         public override void EffectSetVector3(vEffect fx, string name, Vector3 v)
         {
+            ((vDX10Effect)fx).FX.GetVariableByName(name).AsVector().Set(v);
         }
 
         public override void EffectSetVector4(vEffect fx, string name, Vector4 v)
         {
+            ((vDX10Effect)fx).FX.GetVariableByName(name).AsVector().Set(v);
         }
 
         /// <summary>

@@ -199,6 +199,7 @@ namespace ChaosEngine.GPU.API.DirectX
             o.Stream.Dispose();
             o.Stream = null;
             o.Data = buffer;
+            o.Count = pos.Length;
             return o;
         }
         /// <summary>
@@ -221,6 +222,7 @@ namespace ChaosEngine.GPU.API.DirectX
             o.Stream.Dispose();
             o.Stream = null;
             o.Data = buffer;
+            o.Count = indices.Length;
             return o;
         }
 
@@ -237,20 +239,45 @@ namespace ChaosEngine.GPU.API.DirectX
         #region vEffect Sets
         public override void EffectSetFloat(vEffect fx, string name, float v)
         {
+            ((vDX11Effect)fx).FX.GetVariableByName(name).AsScalar().Set(v);
         }
         public override void EffectSetMatrix(vEffect fx, string name, Matrix v)
         {
+            ((vDX11Effect)fx).FX.GetVariableByName(name).AsMatrix().SetMatrix(v);
         }
         public override void EffectSetVector3(vEffect fx, string name, Vector3 v)
         {
+            ((vDX11Effect)fx).FX.GetVariableByName(name).AsVector().Set(v);
         }
         public override void EffectSetVector4(vEffect fx, string name, Vector4 v)
         {
+            ((vDX11Effect)fx).FX.GetVariableByName(name).AsVector().Set(v);
         }
         #endregion
 
+        /// <summary>
+        /// Binds as GCDX10.DrawGeo does, through the immediate context; the input layout is kept
+        /// on the vertex buffer.
+        /// </summary>
         public override void DrawGeo(vDataBuffer vertices, vDataBuffer indices, vEffect fx, int tech, int pass)
         {
+            EffectPass pass0 = ((vDX11Effect)fx).FX.GetTechniqueByIndex(tech).GetPassByIndex(pass);
+            vDX11DataBuffer vb = (vDX11DataBuffer)vertices;
+            vb.Layout = new InputLayout(Dev, pass0.Description.Signature, new[]
+            {
+                new InputElement("POSITION", 0, Format.R32G32B32A32_Float, 0, 0),
+                new InputElement("TEXCOORD0", 0, Format.R32G32B32A32_Float, sizeof(float) * 4, 0),
+                new InputElement("NORMAL", 0, Format.R32G32B32A32_Float, sizeof(float) * 8, 0),
+                new InputElement("TANGENT", 0, Format.R32G32B32A32_Float, sizeof(float) * 12, 0),
+                new InputElement("BINORMAL", 0, Format.R32G32B32A32_Float, sizeof(float) * 16, 0)
+            });
+            DeviceContext context = Dev.ImmediateContext;
+            context.InputAssembler.InputLayout = vb.Layout;
+            context.InputAssembler.PrimitiveTopology = PrimitiveTopology.TriangleList;
+            context.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(vb.Data, sizeof(float) * 4 * 5, 0));
+            context.InputAssembler.SetIndexBuffer(((vDX11DataBuffer)indices).Data, Format.R32_UInt, 0);
+            pass0.Apply(context);
+            context.DrawIndexed(indices.Count, 0, 0);
         }
     }
 }
