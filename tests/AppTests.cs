@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ChaosEngine.EngineCore;
 using ChaosEngine.GPU.API.DirectX;
 using ChaosEngine.GPU.Core;
+using SlimDX;
 using Xunit;
 
 namespace ChaosEngine.Tests
@@ -51,6 +52,18 @@ namespace ChaosEngine.Tests
         const string TwoFrames = "IUUUUUU[10]DUUUUUU[21]D";
         const string Title = "Example1 - Made with Vivid3D(OSCE) - ALPHA SOFTWARE -";
 
+        /// <summary>
+        /// The app asks for an 800 by 600 frame: the form, its swap chain and viewport take that
+        /// size, and the device is made without the debug layer.
+        /// </summary>
+        static void AssertFrameOf800By600(vGPUCore core)
+        {
+            var mode = Backend.Chain(core).Description.ModeDescription;
+            Assert.Equal((800, 600), (mode.Width, mode.Height));
+            Assert.Equal(600, Backend.Pipeline(core).Viewports[0].Height);
+            Assert.Equal(DeviceCreationFlags.None, Backend.CreationFlags(core));
+        }
+
         [Fact]
         public void VividAppRunsItsFrameLoopOnDX11()
         {
@@ -61,6 +74,7 @@ namespace ChaosEngine.Tests
             Assert.Equal(TwoFrames, app.Frames.Log);
             Assert.Equal(Title, app.Frames.Title);
             Assert.Equal(2, Backend.Chain(VividApp.GPU.Core).Presented);
+            AssertFrameOf800By600(VividApp.GPU.Core);
         }
 
         [Fact]
@@ -73,6 +87,7 @@ namespace ChaosEngine.Tests
             Assert.Equal(TwoFrames, app.Frames.Log);
             Assert.Equal(Title, app.Frames.Title);
             Assert.IsType<GCDX10>(vApp.GPU.Core);
+            AssertFrameOf800By600(vApp.GPU.Core);
         }
 
         [Theory]

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using ChaosEngine.EngineCore;
 using ChaosEngine.GPU.API.DirectX;
 using ChaosEngine.GPU.Core;
+using SlimDX;
 using SlimDX.DXGI;
 using SlimDX.Windows;
 using Xunit;
@@ -40,6 +41,14 @@ namespace ChaosEngine.Tests
         public static dynamic Pipeline(vGPUCore core)
         {
             return core is GCDX10 dx10 ? (dynamic)dx10.Dev : ((GCDX11)core).Dev.ImmediateContext;
+        }
+
+        /// <summary>
+        /// No Debug flag: the debug layer is not on a user's machine.
+        /// </summary>
+        public static DeviceCreationFlags CreationFlags(vGPUCore core)
+        {
+            return core is GCDX10 dx10 ? dx10.Dev.CreationFlags : ((GCDX11)core).Dev.CreationFlags;
         }
 
         public static SwapChain Chain(vGPUCore core)

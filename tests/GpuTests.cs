@@ -42,7 +42,7 @@ namespace ChaosEngine.Tests
             root.OnDraw();
             vDataBuffer vertices = mesh.VertexBuffer, indices = mesh.IndexBuffer;
             Assert.Equal(new[] { 0, 2, 1 }, Contents<int>(indices));
-            Assert.Equal(45, Contents<float>(vertices).Length);
+            Assert.Equal(60, Contents<float>(vertices).Length);
             root.OnDraw();
             Assert.Same(vertices, mesh.VertexBuffer);
             Assert.Same(indices, mesh.IndexBuffer);
@@ -65,8 +65,8 @@ namespace ChaosEngine.Tests
             float[] norm = Enumerable.Range(7, 9).Concat(Enumerable.Range(27, 9)).Select(n => (float)n).ToArray();
 
             vDataBuffer vertices = core.CreateVertexBuffer(pos, uv, norm);
-            Assert.Equal(new float[] { 1, 4, 7, 8, 9, 2, 5, 10, 11, 12, 3, 6, 13, 14, 15,
-                21, 24, 27, 28, 29, 22, 25, 30, 31, 32, 23, 26, 33, 34, 35 }, Contents<float>(vertices));
+            Assert.Equal(new float[] { 1, 2, 3, 1, 4, 5, 6, 0, 7, 8, 9, 0, 10, 11, 12, 0, 13, 14, 15, 0,
+                21, 22, 23, 1, 24, 25, 26, 0, 27, 28, 29, 0, 30, 31, 32, 0, 33, 34, 35, 0 }, Contents<float>(vertices));
             Assert.Equal(6, vertices.Count);
             Assert.Equal(BindFlags.VertexBuffer, ((dynamic)vertices).Data.Description.BindFlags);
             Assert.Null(((dynamic)vertices).Stream);
@@ -108,8 +108,11 @@ namespace ChaosEngine.Tests
             vDataBuffer vertices = core.CreateVertexBuffer(new float[9], new float[9], new float[27]);
             vDataBuffer indices = core.CreateIndexBuffer(new[] { 0, 1, 2 });
             core.DrawGeo(vertices, indices, fx, 0, 0);
+            dynamic pipeline = Backend.Pipeline(core), first = pipeline.InputLayout;
+            core.DrawGeo(vertices, indices, fx, 0, 0);
+            Assert.True(first.Disposed);
+            Assert.False(pipeline.InputLayout.Disposed);
 
-            dynamic pipeline = Backend.Pipeline(core);
             Assert.Same(((dynamic)vertices).Data, pipeline.VertexBinding.Buffer);
             Assert.Equal(80, pipeline.VertexBinding.Stride);
             Assert.Same(((dynamic)indices).Data, pipeline.IndexBuffer);
@@ -117,7 +120,7 @@ namespace ChaosEngine.Tests
             Assert.Equal(PrimitiveTopology.TriangleList, pipeline.PrimitiveTopology);
             Assert.Equal(new[] { 0, 16, 32, 48, 64 },
                 ((InputElement[])pipeline.InputLayout.Elements).Select(e => e.AlignedByteOffset));
-            Assert.Equal(1, effect.GetTechniqueByIndex(0).GetPassByIndex(0).Applied);
+            Assert.Equal(2, effect.GetTechniqueByIndex(0).GetPassByIndex(0).Applied);
             Assert.Equal(3, pipeline.DrawnIndexCount);
         }
     }

@@ -83,6 +83,7 @@ public class UserApp : NodeLogic
             core.ClearColor = Color.CornflowerBlue;
 
             Assert.True(core.EmbedCore(panel, "Host"));
+            Assert.Equal(DeviceCreationFlags.None, Backend.CreationFlags(core));
             var mode = Backend.Chain(core).Description.ModeDescription;
             Assert.Equal(panel.ClientSize, new Size(mode.Width, mode.Height));
             Assert.Equal(panel.Handle, Backend.Chain(core).Description.OutputHandle);

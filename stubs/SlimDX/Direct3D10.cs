@@ -7,10 +7,12 @@ namespace SlimDX.Direct3D10
 {
     public class Device : Pipeline<RenderTargetView, InputLayout, VertexBufferBinding, Buffer>
     {
+        public DeviceCreationFlags CreationFlags { get; private set; }
+
         public static void CreateWithSwapChain(object adapter, DriverType driverType, DeviceCreationFlags flags,
             SwapChainDescription description, out Device device, out SwapChain swapChain)
         {
-            device = new Device();
+            device = new Device { CreationFlags = flags };
             swapChain = new SwapChain(description);
         }
     }

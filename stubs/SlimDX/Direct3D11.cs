@@ -9,12 +9,14 @@ namespace SlimDX.Direct3D11
 
     public class Device : ComObject
     {
+        public DeviceCreationFlags CreationFlags { get; private set; }
+
         public DeviceContext ImmediateContext { get; private set; }
 
         public static void CreateWithSwapChain(object adapter, DriverType driverType, DeviceCreationFlags flags,
             FeatureLevel[] featureLevels, SwapChainDescription description, out Device device, out SwapChain swapChain)
         {
-            device = new Device { ImmediateContext = new DeviceContext() };
+            device = new Device { CreationFlags = flags, ImmediateContext = new DeviceContext() };
             swapChain = new SwapChain(description);
         }
     }

@@ -185,7 +185,9 @@ namespace ChaosEngine.EngineCore
 
         public void CreateEngine()
         {
-            // Replaces any previous visual graph and makes it the current graph for NodeGraph.
+            // Replaces any previous visual graph, in the registry too, and makes it the current
+            // graph for NodeGraph.
+            NodeGraph.Current.Map.Remove("_GameVisual");
             World.Visual = new TransformGraph("_GameVisual");
             NodeGraph.Current.SetCurrent(World.Visual);
         }

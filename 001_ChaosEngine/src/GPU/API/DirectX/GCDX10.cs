@@ -61,8 +61,9 @@ namespace ChaosEngine.GPU.API.DirectX
         public override bool CreateForm(Int32 x, Int32 y, Int32 w, Int32 h, Boolean full, String app)
         {
             this.Form = new RenderForm(app + " - Made with Vivid3D(OSCE) - ALPHA SOFTWARE -");
-            // The back buffer and viewport take the form's client size at this moment. When full
-            // is true, a fullscreen swap chain is requested.
+            this.Form.ClientSize = new System.Drawing.Size(w, h);
+            // The back buffer and viewport take the form's client size, w by h. When full is
+            // true, a fullscreen swap chain is requested.
             SwapChainDescription d = new SwapChainDescription()
             {
                 BufferCount = 1,
@@ -73,9 +74,7 @@ namespace ChaosEngine.GPU.API.DirectX
                 SwapEffect = SwapEffect.Discard,
                 Usage = Usage.RenderTargetOutput
             };
-            // The Debug flag needs the Direct3D debug layer present on the machine for device
-            // creation to succeed.
-            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, d, out this.Dev, out this.Chain);
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.None, d, out this.Dev, out this.Chain);
             XFactory = Chain.GetParent<Factory>();
             // IgnoreAll stops DXGI from handling Alt+Enter and other window messages for this
             // window.
@@ -107,7 +106,7 @@ namespace ChaosEngine.GPU.API.DirectX
                 SwapEffect = SwapEffect.Discard,
                 Usage = Usage.RenderTargetOutput
             };
-            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, d, out this.Dev, out this.Chain);
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.None, d, out this.Dev, out this.Chain);
             XFactory = Chain.GetParent<Factory>();
             XFactory.SetWindowAssociation(c.Handle, WindowAssociationFlags.IgnoreAll);
             BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
@@ -158,31 +157,38 @@ namespace ChaosEngine.GPU.API.DirectX
         {
             vDX10DataBuffer d = new vDX10DataBuffer();
             Int32 j = 0;
-            // Capacity is 4 bytes per float across all three arrays. Each step reads 3 pos, 3 uv
-            // and 9 norm floats. Reads stay in bounds only when pos.Length is a multiple of 3, uv
+            // Each vertex takes 80 bytes, five float4 slots as DrawGeo's layout reads them: 3 pos
+            // floats and w = 1, 3 uv floats, then the three normals (normal, tangent, binormal),
+            // each padded with 0. Reads stay in bounds only when pos.Length is a multiple of 3, uv
             // holds at least as many floats, and norm holds three times as many. Example: 9 pos, 9
-            // uv and 27 norm floats give 45 floats, or 180 bytes.
-            d.Stream = new DataStream(pos.Length*4 + uv.Length*4 + norm.Length*4, true, true);
+            // uv and 27 norm floats give 3 vertices, or 240 bytes.
+            d.Stream = new DataStream(pos.Length / 3 * sizeof(Single) * 4 * 5, true, true);
             for (Int32 i = 0; i < pos.Length; i += 3)
             {
-                // Each pos element produces five floats in order: pos, uv, then three norm values.
                 d.Stream.Write(pos[i]);
+                d.Stream.Write(pos[i+1]);
+                d.Stream.Write(pos[i + 2]);
+                d.Stream.Write(1.0f);
+
                 d.Stream.Write(uv[i]);
+                d.Stream.Write(uv[i+1]);
+                d.Stream.Write(uv[i + 2]);
+                d.Stream.Write(0.0f);
+
                 d.Stream.Write(norm[j]);
                 d.Stream.Write(norm[j + 1]);
                 d.Stream.Write(norm[j + 2]);
+                d.Stream.Write(0.0f);
 
-                d.Stream.Write(pos[i+1]);
-                d.Stream.Write(uv[i+1]);
                 d.Stream.Write(norm[j + 3]);
                 d.Stream.Write(norm[j + 4]);
                 d.Stream.Write(norm[j + 5]);
+                d.Stream.Write(0.0f);
 
-                d.Stream.Write(pos[i + 2]);
-                d.Stream.Write(uv[i + 2]);
                 d.Stream.Write(norm[j + 6]);
                 d.Stream.Write(norm[j + 7]);
                 d.Stream.Write(norm[j + 8]);
+                d.Stream.Write(0.0f);
 
                 j += 9;
             }
@@ -265,7 +271,8 @@ namespace ChaosEngine.GPU.API.DirectX
             EffectTechnique technique = ((vDX10Effect)fx).FX.GetTechniqueByIndex(tech);
             EffectPass pass0 = technique.GetPassByIndex(pass);
             // Each element is 4 floats at 16-byte steps (offsets 0, 16, 32, 48, 64), giving the
-            // 80-byte stride bound below. A new layout is built on every call and kept in CurLay.
+            // 80-byte stride bound below. A new layout is built on every call and kept in CurLay;
+            // the one it replaces is disposed.
             InputLayout l = new InputLayout(Dev, pass0.Description.Signature, new[]
             {
                 new InputElement("POSITION", 0, Format.R32G32B32A32_Float,  0, 0),
@@ -274,6 +281,8 @@ namespace ChaosEngine.GPU.API.DirectX
                 new InputElement("TANGENT", 0, Format.R32G32B32A32_Float,  sizeof(Single)*12, 0),
                 new InputElement("BINORMAL", 0, Format.R32G32B32A32_Float,  sizeof(Single)*16, 0)
             });
+            if (CurLay != null)
+                CurLay.Dispose();
             CurLay = l;
             Dev.InputAssembler.SetInputLayout(CurLay);
             Dev.InputAssembler.SetPrimitiveTopology(PrimitiveTopology.TriangleList);

@@ -67,7 +67,7 @@ namespace ChaosEngine.GPU.API.DirectX
                 Usage = Usage.RenderTargetOutput
             };
             //create device and swapchain
-            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.None, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
             // The factory is taken from the chain so the window association targets the same DXGI
             // factory that made it.
             XFactory = Chain.GetParent<Factory>();
@@ -84,11 +84,12 @@ namespace ChaosEngine.GPU.API.DirectX
 
         #region CreateForm
         /// <summary>
-        /// x, y and w are not used; the form's default client size decides the back buffer size.
+        /// x and y are not used; the form's client size, w by h, decides the back buffer size.
         /// </summary>
         public override bool CreateForm(int x, int y, int w, int h, bool full, string app)
         {
             Form = new RenderForm(app + " - Made with Vivid3D(OSCE) - ALPHA SOFTWARE -");
+            Form.ClientSize = new System.Drawing.Size(w, h);
             var d = new SwapChainDescription()
             {
                 BufferCount = 1,
@@ -100,7 +101,7 @@ namespace ChaosEngine.GPU.API.DirectX
                 Usage = Usage.RenderTargetOutput
             };
             //create device and swapchain
-            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.Debug, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
+            Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.None, new [] { FeatureLevel.Level_10_0 }, d, out Dev, out Chain);
             XFactory = Chain.GetParent<Factory>();
             XFactory.SetWindowAssociation(Form.Handle, WindowAssociationFlags.IgnoreAll);
             BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
@@ -153,35 +154,42 @@ namespace ChaosEngine.GPU.API.DirectX
         }
 
         /// <summary>
-        /// Interleaves per vertex slot: one pos, one uv, three normals. pos and uv share index i,
-        /// so uv must be at least as long as pos; norm needs three floats per pos entry.
+        /// Writes one 80-byte vertex per three pos entries, five float4 slots as DrawGeo's layout
+        /// reads them: pos with w = 1, uv, then normal, tangent and binormal, each padded with 0.
+        /// pos and uv share index i, so uv must be at least as long as pos; norm needs three floats
+        /// per pos entry.
         /// </summary>
         public override vDataBuffer CreateVertexBuffer(float[] pos, float[] uv, float[] norm)
         {
             vDX11DataBuffer o = new vDX11DataBuffer();
             int m = 0;
-            // Floats are 4 bytes; for 3 pos, 3 uv and 9 norm the stream is 60 bytes.
-            o.Stream = new DataStream(pos.Length * 4 + uv.Length * 4 + norm.Length * 4, true, true);
+            // For 3 pos, 3 uv and 9 norm the stream is 80 bytes.
+            o.Stream = new DataStream(pos.Length / 3 * sizeof(float) * 4 * 5, true, true);
 
             // pos length should be a multiple of 3, else pos[i + 2] runs past the end.
             for (int i = 0; i < pos.Length; i += 3)
             {
 
                 o.Stream.Write(pos[i + 0]);
+                o.Stream.Write(pos[i + 1]);
+                o.Stream.Write(pos[i + 2]);
+                o.Stream.Write(1.0f);
                 o.Stream.Write(uv[i + 0]);
+                o.Stream.Write(uv[i + 1]);
+                o.Stream.Write(uv[i + 2]);
+                o.Stream.Write(0.0f);
                 o.Stream.Write(norm[ m + 0]);
                 o.Stream.Write(norm[ m + 1]);
                 o.Stream.Write(norm[ m + 2]);
-                o.Stream.Write(pos[i + 1]);
-                o.Stream.Write(uv[i + 1]);
+                o.Stream.Write(0.0f);
                 o.Stream.Write(norm[ m + 3]);
                 o.Stream.Write(norm[ m + 4]);
                 o.Stream.Write(norm[ m + 5]);
-                o.Stream.Write(pos[i + 2]);
-                o.Stream.Write(uv[i + 2]);
+                o.Stream.Write(0.0f);
                 o.Stream.Write(norm[ m + 6]);
                 o.Stream.Write(norm[ m + 7]);
                 o.Stream.Write(norm[ m + 8]);
+                o.Stream.Write(0.0f);
                 // Nine normals are read per three pos entries.
                 m += 9;
             }
@@ -257,12 +265,14 @@ namespace ChaosEngine.GPU.API.DirectX
 
         /// <summary>
         /// Binds as GCDX10.DrawGeo does, through the immediate context; the input layout is kept
-        /// on the vertex buffer.
+        /// on the vertex buffer, and the one it replaces there is disposed.
         /// </summary>
         public override void DrawGeo(vDataBuffer vertices, vDataBuffer indices, vEffect fx, int tech, int pass)
         {
             EffectPass pass0 = ((vDX11Effect)fx).FX.GetTechniqueByIndex(tech).GetPassByIndex(pass);
             vDX11DataBuffer vb = (vDX11DataBuffer)vertices;
+            if (vb.Layout != null)
+                vb.Layout.Dispose();
             vb.Layout = new InputLayout(Dev, pass0.Description.Signature, new[]
             {
                 new InputElement("POSITION", 0, Format.R32G32B32A32_Float, 0, 0),
