@@ -53,7 +53,7 @@ namespace ChaosEngine.EngineCore
         /// </summary>
         public NodeLogic GetLogic(string type)
         {
-            return (NodeLogic)(dynamic)LogicMap[type];
+            return (NodeLogic)LogicMap[type];
         }
 
         public bool HasLogic(string type)

@@ -40,7 +40,7 @@ namespace ChaosEngine.EngineCore
             vApp.Info.FrameHeight = fH;
             // Stored as the inverse of fFS. Run inverts it back, so CreateForm receives the
             // full-screen flag.
-            vApp.Info.FrameWindowed = fFS ? false : true;
+            vApp.Info.FrameWindowed = !fFS;
             vApp.Info.App = fApp;
 
             // Set-up GPU.
@@ -68,7 +68,7 @@ namespace ChaosEngine.EngineCore
             vApp.GPU.Core.InitCore();
             
             // Create Window.
-            vApp.GPU.Core.CreateForm(0, 0, vApp.Info.FrameWidth, vApp.Info.FrameHeight, vApp.Info.FrameWindowed ? false:true, vApp.Info.App);
+            vApp.GPU.Core.CreateForm(0, 0, vApp.Info.FrameWidth, vApp.Info.FrameHeight, !vApp.Info.FrameWindowed, vApp.Info.App);
 
             // Execute App.
             return vApp.GPU.Core.RunCore(this);            

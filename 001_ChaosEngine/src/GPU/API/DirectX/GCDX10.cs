@@ -68,7 +68,7 @@ namespace ChaosEngine.GPU.API.DirectX
             {
                 BufferCount = 1,
                 ModeDescription = new ModeDescription(Form.ClientSize.Width, Form.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
-                IsWindowed = full ? false : true,
+                IsWindowed = !full,
                 OutputHandle = this.Form.Handle,
                 SampleDescription = new SampleDescription(1, 0),
                 SwapEffect = SwapEffect.Discard,
@@ -93,13 +93,12 @@ namespace ChaosEngine.GPU.API.DirectX
         /// </summary>
         public override bool EmbedCore(System.Windows.Forms.Control surface, String app)
         {
-            System.Windows.Forms.Control c = surface;
             // Same setup as CreateForm, but always windowed and sized to the control's client
             // area.
             SwapChainDescription d = new SwapChainDescription()
             {
                 BufferCount = 1,
-                ModeDescription = new ModeDescription(c.ClientSize.Width, c.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
+                ModeDescription = new ModeDescription(surface.ClientSize.Width, surface.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
                 IsWindowed = true,
                 OutputHandle = surface.Handle,
                 SampleDescription = new SampleDescription(1, 0),
@@ -108,11 +107,11 @@ namespace ChaosEngine.GPU.API.DirectX
             };
             Device.CreateWithSwapChain(null, DriverType.Hardware, DeviceCreationFlags.None, d, out this.Dev, out this.Chain);
             XFactory = Chain.GetParent<Factory>();
-            XFactory.SetWindowAssociation(c.Handle, WindowAssociationFlags.IgnoreAll);
+            XFactory.SetWindowAssociation(surface.Handle, WindowAssociationFlags.IgnoreAll);
             BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
             RTView = new RenderTargetView(this.Dev, this.BufBack);
             Dev.OutputMerger.SetTargets(RTView);
-            Dev.Rasterizer.SetViewports(new Viewport(0, 0, c.ClientSize.Width, c.ClientSize.Height, 0.0f, 1.0f));
+            Dev.Rasterizer.SetViewports(new Viewport(0, 0, surface.ClientSize.Width, surface.ClientSize.Height, 0.0f, 1.0f));
             return true;
         }
 
@@ -293,7 +292,7 @@ namespace ChaosEngine.GPU.API.DirectX
             Dev.InputAssembler.SetIndexBuffer(((vDX10DataBuffer)indices).Data, Format.R32_UInt, 0);
             // Apply binds the pass's shaders and state and must come before DrawIndexed.
             pass0.Apply();
-            Dev.DrawIndexed(((vDX10DataBuffer)indices).Count, 0, 0);
+            Dev.DrawIndexed(indices.Count, 0, 0);
         }
     }
 }

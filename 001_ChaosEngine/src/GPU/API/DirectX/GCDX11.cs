@@ -55,11 +55,10 @@ namespace ChaosEngine.GPU.API.DirectX
         /// </summary>
         public override bool EmbedCore(Control surface, string app)
         {
-            Control srf = surface;
             var d = new SwapChainDescription()
             {
                 BufferCount = 1,
-                ModeDescription = new ModeDescription(srf.ClientSize.Width, srf.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
+                ModeDescription = new ModeDescription(surface.ClientSize.Width, surface.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
                 IsWindowed = true,
                 OutputHandle = surface.Handle,
                 SampleDescription = new SampleDescription(1, 0),
@@ -72,12 +71,12 @@ namespace ChaosEngine.GPU.API.DirectX
             // factory that made it.
             XFactory = Chain.GetParent<Factory>();
             // IgnoreAll stops DXGI from handling Alt+Enter and other window keys for this control.
-            XFactory.SetWindowAssociation(srf.Handle, WindowAssociationFlags.IgnoreAll);
+            XFactory.SetWindowAssociation(surface.Handle, WindowAssociationFlags.IgnoreAll);
             BufBack = Resource.FromSwapChain<Texture2D>(Chain, 0);
             RTView = new RenderTargetView(Dev, BufBack);
             Dev.ImmediateContext.OutputMerger.SetTargets(RTView);
             // Viewport matches the client size, with depth range 0 to 1.
-            Dev.ImmediateContext.Rasterizer.SetViewports(new Viewport(0, 0, srf.ClientSize.Width, srf.ClientSize.Height, 0.0f, 1.0f));
+            Dev.ImmediateContext.Rasterizer.SetViewports(new Viewport(0, 0, surface.ClientSize.Width, surface.ClientSize.Height, 0.0f, 1.0f));
             return true;
         }
         #endregion
@@ -94,7 +93,7 @@ namespace ChaosEngine.GPU.API.DirectX
             {
                 BufferCount = 1,
                 ModeDescription = new ModeDescription(Form.ClientSize.Width, Form.ClientSize.Height, new Rational(60, 1), Format.R8G8B8A8_UNorm),
-                IsWindowed = full ? false : true,
+                IsWindowed = !full,
                 OutputHandle = Form.Handle,
                 SampleDescription = new SampleDescription(1, 0),
                 SwapEffect = SwapEffect.Discard,
