@@ -268,11 +268,11 @@ namespace ChaosEngine.GPU.API.DirectX
             // fx must be a vDX10Effect and both buffers must be vDX10DataBuffer, or the casts
             // throw InvalidCastException.
             EffectTechnique technique = ((vDX10Effect)fx).FX.GetTechniqueByIndex(tech);
-            EffectPass pass0 = technique.GetPassByIndex(pass);
+            EffectPass effectPass = technique.GetPassByIndex(pass);
             // Each element is 4 floats at 16-byte steps (offsets 0, 16, 32, 48, 64), giving the
             // 80-byte stride bound below. A new layout is built on every call and kept in CurLay;
             // the one it replaces is disposed.
-            InputLayout l = new InputLayout(Dev, pass0.Description.Signature, new[]
+            InputLayout l = new InputLayout(Dev, effectPass.Description.Signature, new[]
             {
                 new InputElement("POSITION", 0, Format.R32G32B32A32_Float,  0, 0),
                 new InputElement("TEXCOORD0", 0, Format.R32G32B32A32_Float,  sizeof(Single)*4, 0),
@@ -291,7 +291,7 @@ namespace ChaosEngine.GPU.API.DirectX
             // CreateIndexBuffer.
             Dev.InputAssembler.SetIndexBuffer(((vDX10DataBuffer)indices).Data, Format.R32_UInt, 0);
             // Apply binds the pass's shaders and state and must come before DrawIndexed.
-            pass0.Apply();
+            effectPass.Apply();
             Dev.DrawIndexed(indices.Count, 0, 0);
         }
     }

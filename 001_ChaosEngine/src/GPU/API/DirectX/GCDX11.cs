@@ -268,11 +268,11 @@ namespace ChaosEngine.GPU.API.DirectX
         /// </summary>
         public override void DrawGeo(vDataBuffer vertices, vDataBuffer indices, vEffect fx, int tech, int pass)
         {
-            EffectPass pass0 = ((vDX11Effect)fx).FX.GetTechniqueByIndex(tech).GetPassByIndex(pass);
+            EffectPass effectPass = ((vDX11Effect)fx).FX.GetTechniqueByIndex(tech).GetPassByIndex(pass);
             vDX11DataBuffer vb = (vDX11DataBuffer)vertices;
             if (vb.Layout != null)
                 vb.Layout.Dispose();
-            vb.Layout = new InputLayout(Dev, pass0.Description.Signature, new[]
+            vb.Layout = new InputLayout(Dev, effectPass.Description.Signature, new[]
             {
                 new InputElement("POSITION", 0, Format.R32G32B32A32_Float, 0, 0),
                 new InputElement("TEXCOORD0", 0, Format.R32G32B32A32_Float, sizeof(float) * 4, 0),
@@ -285,7 +285,7 @@ namespace ChaosEngine.GPU.API.DirectX
             context.InputAssembler.PrimitiveTopology = PrimitiveTopology.TriangleList;
             context.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(vb.Data, sizeof(float) * 4 * 5, 0));
             context.InputAssembler.SetIndexBuffer(((vDX11DataBuffer)indices).Data, Format.R32_UInt, 0);
-            pass0.Apply(context);
+            effectPass.Apply(context);
             context.DrawIndexed(indices.Count, 0, 0);
         }
     }
