@@ -192,7 +192,6 @@ namespace ChaosEngine.EngineCore
             NodeGraph.Current.SetCurrent(World.Visual);
         }
 
-        // PLACEHOLDER ---------------------
         public void RegisterGPUCore(vGPUCore core, string id)
         {
             // Dictionary.Add throws on a duplicate id, so calling CreateGPUPrototypes twice fails.
@@ -211,7 +210,6 @@ namespace ChaosEngine.EngineCore
 
             return true;
         }
-        // /PLACEHOLDER
 
         // Runs the apps main loop
         public virtual int Run(float desired_fps)
